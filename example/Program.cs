@@ -14,11 +14,13 @@ public class TestScene
 	public readonly TestCanvas canvas;
 
 	// A PHPWrapper, an ExitOnEscape and a TestCanvas with a new UI element in each UI field, as the
-	// scene holds them, then the scene's first frame.
-	public TestScene()
+	// scene holds them, and the scripts' address, as the Inspector sets it; then the scene's first frame.
+	public TestScene(string scriptUrl)
 	{
 		Player.LoadScene();
-		new PHPWrapper();
+		var php = new PHPWrapper();
+		if (scriptUrl != null)
+			php.scriptUrl = scriptUrl;
 		new ExitOnEscape();
 		canvas = new TestCanvas();
 		foreach (var field in typeof(TestCanvas).GetFields())
@@ -29,7 +31,7 @@ public class TestScene
 
 	public static void Main(string[] args)
 	{
-		new TestScene().Run(Console.In, Console.Out);
+		new TestScene(args.Length > 0 ? args[0] : null).Run(Console.In, Console.Out);
 	}
 
 	// A line at a time until Application.Quit was asked or the input ends; after each line the labels

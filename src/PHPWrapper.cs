@@ -11,10 +11,11 @@ using System;
 public class PHPWrapper : MonoBehaviour 
 {
 	// URL zu den Skripten
-	const string WWWLOGIN = "https://films.example/watchlist/queries/login.php";
-	const string WWWGETFILMBYDATE = "https://films.example/watchlist/queries/getFilmByDate.php";
-	const string WWWRATEFILM = "https://films.example/watchlist/queries/rateFilm.php";
-	const string WWWADDFILM = "https://films.example/watchlist/queries/addFilm.php";
+	public string scriptUrl = "https://films.example/watchlist/queries/";
+	string WWWLOGIN => scriptUrl + "login.php";
+	string WWWGETFILMBYDATE => scriptUrl + "getFilmByDate.php";
+	string WWWRATEFILM => scriptUrl + "rateFilm.php";
+	string WWWADDFILM => scriptUrl + "addFilm.php";
 
 	public string answer = String.Empty;
 

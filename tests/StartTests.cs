@@ -18,13 +18,13 @@ public class StartTests
 	[Fact]
 	public void GenerateShaShowsTheHashOfTheText()
 	{
-		Assert.Equal("lbl_SHA: ba7816bf8f01cfea414140de5dae2223b00361a396177a9cb410ff61f20015ad\n", Run(new TestScene(), "txt_SHAClearText abc\nGenerateSHA\n"));
+		Assert.Equal("lbl_SHA: ba7816bf8f01cfea414140de5dae2223b00361a396177a9cb410ff61f20015ad\n", Run(new TestScene(null), "txt_SHAClearText abc\nGenerateSHA\n"));
 	}
 
 	[Fact]
 	public void EscapeAsksQuitAndEndsTheLoop()
 	{
-		var scene = new TestScene();
+		var scene = new TestScene(null);
 		Run(scene, "txt_SHAClearText x\n");
 		Assert.False(Application.quitRequested);
 
