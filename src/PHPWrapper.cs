@@ -268,9 +268,8 @@ public class PHPWrapper : MonoBehaviour
 		yield return postRequest;
 		
 
-		// This assumes the server sends Set-Cookie; without it the header lookup throws and done
-		// is never set.
-		if (getSesssionCookie == true)
+		// A reply without Set-Cookie, such as a failed request, keeps the stored session.
+		if (getSesssionCookie == true && postRequest.responseHeaders.ContainsKey("SET-COOKIE"))
 		{
 			// get session header from browser
 			string sessionId = postRequest.responseHeaders ["SET-COOKIE"].Split(';')[0];

@@ -76,6 +76,9 @@ public class ServerTests : IClassFixture<WatchlistServer>
 
 		Assert.Equal("lbl_loginresult: False\n", StartTests.Run(scene, "txt_loginUsername demo\ntxt_loginPw wrong\nLogin\n"));
 		Assert.Equal("lbl_GetFilmByDate: error;login required\n", StartTests.Run(scene, "GetFilmByDate\n"));
+
+		// A reply without Set-Cookie still shows its result.
+		Assert.Equal("lbl_loginresult: False\n", StartTests.Run(new TestScene(server.scriptUrl + "missing/"), "Login\n"));
 	}
 
 	[Fact]
