@@ -236,8 +236,10 @@ public class PHPWrapper : MonoBehaviour
 					{"value", data.ratingValue.ToString() }
 				};
 				
-				// Waits for the rating request, and success stays false on this path.
+				// Waits for the rating request; the film was added, so success is set as without
+				// a rating.
 				yield return StartCoroutine (AsyncPostRequest<AddFilmDesc>(data, fields));
+				data.success = true;
 			}
 
 
