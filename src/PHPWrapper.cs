@@ -253,7 +253,7 @@ public class PHPWrapper : MonoBehaviour
 	// ================================================================================================
 	// PostRequest
 	// ================================================================================================
-	IEnumerator AsyncPostRequest<T>(T desc, Dictionary<string, string> fields, System.Func<T, IEnumerator> callBack = null, bool getSesssionCookie = false) where T : PhpAsyncDesc
+	IEnumerator AsyncPostRequest<T>(T desc, Dictionary<string, string> fields, System.Func<T, IEnumerator> callBack = null, bool getSessionCookie = false) where T : PhpAsyncDesc
 	{
 		// add fields to form
 		WWWForm form = new WWWForm();
@@ -271,7 +271,7 @@ public class PHPWrapper : MonoBehaviour
 		
 
 		// A reply without Set-Cookie, such as a failed request, keeps the stored session.
-		if (getSesssionCookie == true && postRequest.responseHeaders.ContainsKey("SET-COOKIE"))
+		if (getSessionCookie == true && postRequest.responseHeaders.ContainsKey("SET-COOKIE"))
 		{
 			// get session header from browser
 			string sessionId = postRequest.responseHeaders ["SET-COOKIE"].Split(';')[0];
