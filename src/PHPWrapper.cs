@@ -156,10 +156,10 @@ public class PHPWrapper : MonoBehaviour
 			{"pw", data.month }
 		};
 
-		StartCoroutine (AsyncPostRequest<GetFilmByDateDesc>(data, fields, GetFilmyByDateCallBack, false));
+		StartCoroutine (AsyncPostRequest<GetFilmByDateDesc>(data, fields, GetFilmByDateCallBack, false));
 	}
 
-	IEnumerator GetFilmyByDateCallBack(GetFilmByDateDesc data)
+	IEnumerator GetFilmByDateCallBack(GetFilmByDateDesc data)
 	{
 		yield return null;
 	}
