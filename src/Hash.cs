@@ -11,8 +11,8 @@ public class Hash
 		 // A null text throws here; an empty text still yields the 64-character hash of zero
 		 // bytes.
 		 byte[] bytes = Encoding.UTF8.GetBytes(text);        
-		 SHA256Managed hashstring = new SHA256Managed();        
-		 byte[] hash = hashstring.ComputeHash(bytes);        
+		 SHA256Managed sha256 = new SHA256Managed();        
+		 byte[] hash = sha256.ComputeHash(bytes);        
 		 string hashString = string.Empty;        
 		 foreach (byte x in hash)        
 		 {           
